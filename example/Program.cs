@@ -84,7 +84,7 @@ public static class Host {
 			var sprite = g.GetComponent<SpriteRenderer> ();
 			var audio = g.GetComponent<AudioSource> ();
 			Console.WriteLine (new string (' ', 2 * depth) + $"{g.name} {(g.activeInHierarchy ? "active" : "inactive")} at {g.transform.position}"
-				+ (name == null ? "" : $" scale {g.transform.localScale}" + (sprite ? $" sprite {sprite.sprite?.name} order {sprite.sortingOrder}" : ""))
+				+ (name == null ? "" : $" under {g.transform.parent?.gameObject.name ?? "the scene"} scale {g.transform.localScale}" + (sprite ? $" sprite {sprite.sprite?.name} order {sprite.sortingOrder}" : ""))
 				+ (audio ? $" audio {audio.clip?.name} volume {audio.volume} {(audio.isPlaying ? "playing" : "stopped")}" : ""));
 			if (name == null) Show (null, g.transform, depth + 1);
 		}
@@ -137,6 +137,7 @@ public static class Host {
 		Button (Make ("Play", menu1), cam, "Menu2");
 		Button (Make ("Info", menu1), cam, "BtnInfo");
 		var title = Make ("Title", menu1);
+		title.transform.localScale = new Vector3 (2, 2, 1);
 		Add<UIScaleReset> (Make ("Logo", title));
 		Add<UIScaleReset> (Make ("Badge", title), "TargetParent", cam);
 		var back = Make ("BtnBack", active: false);

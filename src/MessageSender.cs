@@ -54,7 +54,18 @@ public class MessageSender : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		
+		// MoveTowards lands exactly on each target, which the waits in Loader and StartAnim compare against.
+		float step = 10 * Time.deltaTime;
+		if (isLoad) {
+			transform.position = Vector3.MoveTowards (transform.position, new Vector3 (-1.5f, 1.5f, transform.position.z), step);
+			Content.transform.position = Vector3.MoveTowards (Content.transform.position, new Vector3 (Content.transform.position.x, -6, Content.transform.position.z), step);
+		}
+		if (isZoom) transform.GetChild (0).localScale = Vector3.MoveTowards (transform.GetChild (0).localScale, new Vector3 (0.16f, 0.16f, 0.05f), step / 10);
+		if (isUnZoom) transform.GetChild (0).localScale = Vector3.MoveTowards (transform.GetChild (0).localScale, new Vector3 (0.05f, 0.05f, 0.05f), step / 10);
+		if (isUnload) {
+			transform.localPosition = Vector3.MoveTowards (transform.localPosition, new Vector3 (levelLocation.x, levelLocation.y, transform.localPosition.z), 3 * step);
+			Content.transform.position = Vector3.MoveTowards (Content.transform.position, new Vector3 (Content.transform.position.x, contentY, Content.transform.position.z), step);
+		}
 	}
 
 	void OnClick(){

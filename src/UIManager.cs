@@ -70,6 +70,10 @@ public class UIManager : MonoBehaviour
 
     void Menu1() 
     {
+        menuPos = 1;
+        DisableMenu();
+        menu1.SetActive(true);
+        BtnBack.SetActive(false);
     }
 
     void Menu3()
@@ -89,6 +93,14 @@ public class UIManager : MonoBehaviour
 
     void DisableMenu() 
     {
+        menu1.SetActive(false);
+        menu2.SetActive(false);
+    }
+
+    // Receives GameObject.Find("UICam").SendMessage("AndroidWebview", url) from the link checks.
+    void AndroidWebview(string url)
+    {
+        Application.OpenURL(url);
     }
 
 	// Goes back one menu
