@@ -11,7 +11,13 @@ public static class Host {
 
 	public static void Main (string[] args) {
 		Start (args.FirstOrDefault () == "IPhonePlayer" ? RuntimePlatform.IPhonePlayer : RuntimePlatform.Android);
-		for (string line; (line = Console.ReadLine ()) != null;) Do (line);
+		for (string line; (line = Console.ReadLine ()) != null;) {
+			try {
+				Do (line);
+			} catch (Exception e) {
+				Console.WriteLine ($"{line}: {e.Message}");
+			}
+		}
 	}
 
 	public static void Start (RuntimePlatform platform) {
@@ -29,15 +35,34 @@ public static class Host {
 	public static void Do (string line) {
 		string[] w = line.Split (' ', StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) return;
+		switch (w[0]) {
+		case "load":
+			Engine.Load (int.Parse (w[1]));
+			Engine.Frame ();
+			break;
+		case "wait":
+			for (int i = (int)(float.Parse (w[1]) * 60); i > 0; i--) Engine.Frame ();
+			break;
+		case "show":
+			Show (w.Length > 1 ? string.Join (" ", w.Skip (1)) : null);
+			break;
+		case "click": case "send": case "key": case "tap": case "drag":
+			Engine.Frame (() => Act (w));
+			break;
+		default:
+			Console.WriteLine ("commands: load N, click NAME, send NAME MESSAGE [TEXT], key KEY, tap X Y, drag NAME TARGET, wait SECONDS, show [NAME]");
+			break;
+		}
+	}
+
+	// The player's input, taken in the frame after the scripts' Start, as the engine takes it.
+	static void Act (string[] w) {
 		GameObject g = w.Length > 1 ? GameObject.Find (w[1]) : null;
-		if (!g && (w[0] == "click" || w[0] == "send" || w[0] == "drag")) {
+		if (!g && w[0] != "key" && w[0] != "tap") {
 			Console.WriteLine ($"no active object {(w.Length > 1 ? w[1] : "named")}");
 			return;
 		}
 		switch (w[0]) {
-		case "load":
-			Engine.Load (int.Parse (w[1]));
-			break;
 		case "click":
 			var button = g.GetComponent<tk2dButton> ();
 			if (button) button.targetObject.SendMessage (button.messageName);
@@ -65,17 +90,7 @@ public static class Host {
 			g.SendMessage ("OnMouseDrag");
 			g.SendMessage ("OnMouseUp");
 			break;
-		case "wait":
-			for (int i = (int)(float.Parse (w[1]) * 60); i > 0; i--) Engine.Frame ();
-			return;
-		case "show":
-			Show (w.Length > 1 ? w[1] : null);
-			return;
-		default:
-			Console.WriteLine ("commands: load N, click NAME, send NAME MESSAGE [TEXT], key KEY, tap X Y, drag NAME TARGET, wait SECONDS, show [NAME]");
-			return;
 		}
-		Engine.Frame ();
 	}
 
 	// Without a name every object, children under their parent; with a name that object in full.
@@ -179,7 +194,7 @@ public static class Host {
 	static void Level (int pieces, bool scaled) {
 		Add<GameManager> (Make ("_GameManager"));
 		Add<AudioSource> (MainCamera ());
-		Add<AudioSource> (Make ("UI"));
+		Add<AudioSource> (Make ("UI"), "clip", Clip ("applause", 3));
 		var puzzle = Make ("Puzzle");
 		if (scaled) puzzle.transform.localScale = new Vector3 (1.2f, 1.2f, 1);
 		var darks = new GameObject[pieces];

@@ -141,11 +141,13 @@ namespace UnityEngine {
 			foreach (var g in objects.ToList ()) if (g.transform.parent == null) Wake (g);
 		}
 
-		public static void Frame () {
+		// The host's input, if any, is taken after Start and before Update.
+		public static void Frame (Action input = null) {
 			frame++;
 			inFrame = true;
 			var live = objects.Where (g => g.activeInHierarchy).SelectMany (g => g.parts.OfType<MonoBehaviour> ()).ToList ();
 			foreach (var b in live) if (b.awoken && !b.started && b) { b.started = true; Call (b, "Start"); }
+			input?.Invoke ();
 			foreach (var b in live) if (b.started && b && b.gameObject.activeInHierarchy) Call (b, "Update");
 			foreach (var r in routines.ToList ()) if (!r.done && r.frame < frame && Time.time >= r.wake) Step (r);
 			routines.RemoveAll (r => r.done);
