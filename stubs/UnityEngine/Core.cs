@@ -74,7 +74,11 @@ namespace UnityEngine {
 	public class MonoBehaviour : Behaviour {
 		internal bool awoken, started;
 		public static void print (object message) => Console.WriteLine (message);
-		public void StartCoroutine (IEnumerator routine) => Engine.Step (new Engine.Routine { owner = this, steps = routine });
+		public void StartCoroutine (IEnumerator routine) {
+			var r = new Engine.Routine { owner = this, steps = routine };
+			Engine.routines.Add (r);
+			Engine.Step (r);
+		}
 		public void StopAllCoroutines () => Engine.routines.ForEach (r => r.done |= r.owner == this);
 		public void Invoke (string methodName, float time) => Engine.invokes.Add ((this, methodName, Time.time + time));
 	}
@@ -230,7 +234,6 @@ namespace UnityEngine {
 				r.done = true;
 				return;
 			}
-			if (!routines.Contains (r)) routines.Add (r);
 			r.frame = inFrame ? frame : frame + 1;
 			r.wake = r.steps.Current is WaitForSeconds w ? Time.time + w.seconds : 0;
 		}
