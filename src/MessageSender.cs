@@ -48,6 +48,7 @@ public class MessageSender : MonoBehaviour {
 		// fit inside the loaded texture.
 		Texture2D tex = new Texture2D(2048, 1536, TextureFormat.PVRTC_RGB2, false);
 		www.LoadImageIntoTexture (tex);
+		www.Dispose ();
 		Sprite spr = Sprite.Create (tex, new Rect (0, 0, 2048 ,1536), new Vector2 (0.5f, 0.5f));
 		transform.GetChild (0).gameObject.GetComponent<SpriteRenderer> ().sprite = spr;
 	}
@@ -70,8 +71,9 @@ public class MessageSender : MonoBehaviour {
 
 	void OnClick(){
 		// Clicks are ignored while the list is being swiped and after Loader has started. This
-		// requires the button to sit two levels below a tk2dUIScrollableArea.
-		if (!isClick && !transform.parent.parent.GetComponent<tk2dUIScrollableArea> ().isSwipeScrollingInProgress) {
+		// requires the button to sit two levels below a tk2dUIScrollableArea, so they are ignored
+		// too while StartAnim holds it outside the list.
+		if (!isClick && transform.parent && !transform.parent.parent.GetComponent<tk2dUIScrollableArea> ().isSwipeScrollingInProgress) {
 			if (isParameter) {
 				Target.SendMessage (MessageName, ParameterName);
 			} else {

@@ -184,6 +184,7 @@ public class PuzzleManager : MonoBehaviour {
 		}
 		// Clearing the saved completion lets the celebration play again.
 		PlayerPrefs.DeleteKey ("Level"+GameManager.LevelNumber);
+		isAlreadyCompleted = false;
 		currentTag = 0;
 		if (!GameManager.activeLevel)
 			GameObject.Find ("_GameManager").GetComponent<GameManager> ().OnReset ();

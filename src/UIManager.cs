@@ -323,6 +323,7 @@ public class UIManager : MonoBehaviour
 
         isDownloading = false;
         GameManager.LoadedAsset = WebForm.assetBundle;
+        WebForm.Dispose();
 
         YouTubeBtn.SetActive(false);
         menu2.SetActive(false);

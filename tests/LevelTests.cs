@@ -65,6 +65,13 @@ public class LevelTests {
 		Assert.True (dark.GetComponent<SpriteRenderer> ().sprite.name == "Shadow1" && dark.transform.GetChild (0).gameObject.activeSelf);
 		Assert.Equal (0, PlayerPrefs.GetInt ("Level2"));
 		Assert.True (Application.loadedLevel == 2 && Active ("Piece1") && !dark);
+		// A level that stays loaded celebrates and stores its completion again after a reset.
+		PlayerPrefs.SetInt ("Level2", 1);
+		GameManager.activeLevel = true;
+		Play.Do ("load 2", "click Reset");
+		Finish ();
+		Play.Do ("wait 7");
+		Assert.True (PlayerPrefs.GetInt ("Level2") == 1 && Active ("Firework1") && Application.loadedLevel == 2);
 	}
 
 	[Fact]

@@ -10,7 +10,7 @@ using UnityEngine;
 static class Play {
 	public static StringWriter Start (RuntimePlatform platform = RuntimePlatform.Android) {
 		PlayerPrefs.DeleteAll ();
-		UIManager.gameStart = PuzzleManager.isDisableHelp = GameManager.isVerified = false;
+		UIManager.gameStart = PuzzleManager.isDisableHelp = GameManager.isVerified = GameManager.activeLevel = false;
 		GameManager.LoadedAsset = null;
 		var output = new StringWriter ();
 		Console.SetOut (output);

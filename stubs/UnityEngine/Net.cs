@@ -7,7 +7,7 @@ using System.Net;
 using System.Net.Http;
 
 namespace UnityEngine {
-	public class WWW {
+	public class WWW : IDisposable {
 		static HttpClient http = new HttpClient ();
 		readonly string url;
 		public string error;
@@ -39,6 +39,8 @@ namespace UnityEngine {
 			texture.height = png ? bytes[20] << 24 | bytes[21] << 16 | bytes[22] << 8 | bytes[23] : 8;
 			texture.name = Path.GetFileNameWithoutExtension (url);
 		}
+
+		public void Dispose () => bytes = new byte[0];
 
 		public static WWW LoadFromCacheOrDownload (string url, int version) => new WWW (url);
 		public static string EscapeURL (string s) => WebUtility.UrlEncode (s);
