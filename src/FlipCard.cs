@@ -14,22 +14,22 @@ public class FlipCard : MonoBehaviour
 
         // Captured before the loop because Add grows the list; reading Count in the condition
         // would never end.
-        int tempInt = cardSet1.Count;// cardset1 is already filled in the inspector and is the source of all cards
+        int cardCount = cardSet1.Count;// cardset1 is already filled in the inspector and is the source of all cards
 
-        for (int i = 0; i < tempInt; i++)
+        for (int i = 0; i < cardCount; i++)
         {
             cardSet1.Add(cardSet1[i]); //makes a copy for each card
         }
 
         //shuffling
-        tempInt = cardSet1.Count;
-        for (int i = 0; i < tempInt; i++)
+        cardCount = cardSet1.Count;
+        for (int i = 0; i < cardCount; i++)
         {
             // The int upper bound is exclusive, so only remaining cards are picked; cardSet1 ends
             // empty.
-            int tempInt2 = Random.Range(0, cardSet1.Count); //get a random value from the first card set
-            cardSet2.Add(cardSet1[tempInt2]); //adding the picked card to the second set 
-            cardSet1.RemoveAt(tempInt2); //remove the card from set 1 so it can only be picked once
+            int pickedIndex = Random.Range(0, cardSet1.Count); //get a random value from the first card set
+            cardSet2.Add(cardSet1[pickedIndex]); //adding the picked card to the second set 
+            cardSet1.RemoveAt(pickedIndex); //remove the card from set 1 so it can only be picked once
         }
 
         SpawnCards();
@@ -53,7 +53,7 @@ public class FlipCard : MonoBehaviour
 
         for (int i = 0; i < cardSet2.Count; i++)
         {
-            if (i < 4)
+            if (i < xRow)
             {
                 // Column x steps by 3: -4, -1, 2, 5. Each instance replaces its prefab entry.
                 cardSet2[i] = Instantiate(cardSet2[i], new Vector3(
