@@ -47,7 +47,7 @@ public class ShareManager : MonoBehaviour {
 	/// Reapplies the saved mute state each time the panel is shown. SoundOn also restarts playback.
 	/// </summary>
 	void OnEnable(){
-		GetComponent<ShareManager>().GetComponent<AudioSource>().volume = 0.4f;
+		GetComponent<AudioSource>().volume = 0.4f;
 		if (PlayerPrefs.GetInt ("isMute") == 1) {
 			SoundOff ();
 		} else {
