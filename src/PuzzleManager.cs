@@ -27,7 +27,7 @@ public class PuzzleManager : MonoBehaviour {
 	public static bool isGameFinish = false;
 
 	int currentTag = 0;
-	int helpObjectCount = 0;
+	int helpObjectIndex = 0;
 	[SerializeField] List<GameObject> helpObjects;
 	Vector3 targetHelpPos;
 	public static bool isDisableHelp = false;
@@ -102,8 +102,8 @@ public class PuzzleManager : MonoBehaviour {
 				obj.GetComponent<Collider2D> ().enabled = false;
 			}
 		}
-		helpObjectCount = UnityEngine.Random.Range (0, helpObjects.Count);
-		helpObjectA = helpObjects [helpObjectCount];
+		helpObjectIndex = UnityEngine.Random.Range (0, helpObjects.Count);
+		helpObjectA = helpObjects [helpObjectIndex];
 		// WhiteObject tags are 1-based: tag 1 maps to DarkObjects[0].
 		helpObjectB = DarkObjects [helpObjectA.GetComponent<WhiteObject> ().tag - 1];
 		// Aiming 0.5 past the silhouette lets the lerp cross its x, which ends the wait below. A
