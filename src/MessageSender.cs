@@ -40,9 +40,9 @@ public class MessageSender : MonoBehaviour {
 	}
 
 	IEnumerator LoadImage(){
-		string imagesDirectory = ("file://" + Application.persistentDataPath+ "/Thumbnail_" +  ParameterName+ ".png");
-		print (imagesDirectory);
-		WWW www = new WWW (imagesDirectory);
+		string thumbnailUrl = ("file://" + Application.persistentDataPath+ "/Thumbnail_" +  ParameterName+ ".png");
+		print (thumbnailUrl);
+		WWW www = new WWW (thumbnailUrl);
 		yield return www;
 		// The rect below assumes the saved thumbnail is 2048x1536. Sprite.Create needs the rect to
 		// fit inside the loaded texture.
